@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MoveUI : MonoBehaviour {
+
+	public void  OnDrag() {
+		transform.position = Input.mousePosition;
+	
+	}
+}
