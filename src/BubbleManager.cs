@@ -5,6 +5,8 @@ using System.Linq;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using G = GameConfig;
+using D = DebugLog;
 
 public class BubbleManager : MonoBehaviour
 {
