@@ -15,6 +15,15 @@ public class LoadGame : MonoBehaviour {
 	public static string filename = string.Empty;
 	public static bool isConfirm;
 	public static bool isEmpty;
+
+	void Start()
+	{
+		// The labels BubbleManager keeps for each save slot.
+		t1.text = PlayerPrefs.GetString("slot1", t1.text);
+		t2.text = PlayerPrefs.GetString("slot2", t2.text);
+		t3.text = PlayerPrefs.GetString("slot3", t3.text);
+		t4.text = PlayerPrefs.GetString("slot4", t4.text);
+	}
 	
 	/// <summary>
 	/// Reads the slot label to set the difficulty and mode flags before the player confirms
