@@ -6,6 +6,8 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Runs the host as a player does, one process a run with its own data folder, typing the commands
 /// and reading what it prints. The leaderboard stand-in runs in this test process on loopback, and

@@ -32,7 +32,7 @@ public static class Host
         }
     }
 
-    static bool Run(string line)
+    public static bool Run(string line)
     {
         string[] word = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         if (word.Length == 0 || word[0].StartsWith("#")) return true;
@@ -171,6 +171,8 @@ public static class Host
             if (slider != null) Console.WriteLine("slider " + go.name + ": " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
         }
         Console.WriteLine("popups: " + string.Join(", ", seen.Where(go => go.name.EndsWith("Popup")).Select(go => go.name)));
+        foreach (GameObject go in seen.Where(go => go.GetComponent<Whirley>() != null))
+            Console.WriteLine("flying: " + go.name + " at " + go.transform.position + (go.transform.childCount > 0 ? " with an egg" : ""));
         if (game != null) ShowGame(seen);
         foreach (string name in new[] { "Music Object", "Sound Fx Object" })
         {
@@ -181,8 +183,8 @@ public static class Host
         }
     }
 
-    /// <summary>What moves on the game screen: the aim mark, the shard colour, the bonus sheets, the
-    /// flying character, falling eggs, effects and the pool.</summary>
+    /// <summary>What moves on the game screen: the aim mark, the shard colour, the bonus sheets,
+    /// falling eggs, effects and the pool.</summary>
     static void ShowGame(List<GameObject> seen)
     {
         SpriteRenderer mark = Find("AimMark").GetComponent<SpriteRenderer>();
@@ -191,8 +193,6 @@ public static class Host
         if (shard != null) Console.WriteLine("shards: " + shard.name);
         foreach (GameObject go in seen.Where(go => go.GetComponent<bonus_sheet>() != null || go.GetComponent<MoveUI>() != null))
             Console.WriteLine(go.name + ": at " + go.transform.position + ", turned " + go.transform.eulerAngles.z.ToString("0", CultureInfo.InvariantCulture));
-        foreach (GameObject go in seen.Where(go => go.GetComponent<Whirley>() != null))
-            Console.WriteLine("flying: " + go.name + " at " + go.transform.position + (go.transform.childCount > 0 ? " with an egg" : ""));
         Console.WriteLine("falling: " + seen.Count(go => go.GetComponent<FallEffect>() != null)
             + "  effects: " + seen.Count(go => go.GetComponent<ParticleSystem>() != null || go.GetComponent<FlashScore>() != null)
             + "  pool: " + Find("ObjectPool").GetComponent<ObjectPool>().FindAllChild() + " waiting");
