@@ -1285,7 +1285,7 @@ public class BubbleManager : MonoBehaviour
                             flashscore.GetComponent<TextMesh>().text = "+500";
                         }
                     }
-                    flashscore.Spawn(_init.transform.position, Quaternion.identity);
+                    flashscore.Spawn(_init.transform.position, Quaternion.identity).GetComponent<TextMesh>().text = flashscore.GetComponent<TextMesh>().text;
                     score.GetComponent<Text>().text = currentscore.ToString();
 
 
@@ -1624,7 +1624,8 @@ public class BubbleManager : MonoBehaviour
             }
             // Pulls the floating score toward the camera so it draws in front of the bubbles.
             pos -= Vector3.forward * 0.1f;
-            flashscore.Spawn(pos - Vector3.forward, Quaternion.identity);
+            // A popup taken back from the pool still shows its old points, so it gets the new text.
+            flashscore.Spawn(pos - Vector3.forward, Quaternion.identity).GetComponent<TextMesh>().text = flashscore.GetComponent<TextMesh>().text;
             score.GetComponent<Text>().text = currentscore.ToString();
             _countDestroy = 0;
         }
@@ -2564,7 +2565,7 @@ public class BubbleManager : MonoBehaviour
     }
     /// <summary>
     /// Advances the stomped level, showing an ad every third level, and ends the run after level 30
-    /// instead of loading number 31.
+    /// (number 29) instead of loading number 30, which the level data does not hold.
     /// </summary>
     void winCallback()
     {
@@ -2575,7 +2576,7 @@ public class BubbleManager : MonoBehaviour
         number++;
         if (number % 3 == 0)
             StaticInterop.ShowPopupAds();
-        if (number != 31)
+        if (number != 30)
             Invoke("LoadNextLevel", 3);
         else
             Invoke("loseCallback", 2f);

@@ -113,7 +113,7 @@ public static class Host
 
     static object Convert(string arg, Type type)
     {
-        if (type == typeof(string)) return arg;
+        if (type == typeof(string)) return arg == "\"\"" ? string.Empty : arg;   // "" is an empty text (an empty reply)
         if (type == typeof(int)) return int.Parse(arg);
         if (type == typeof(float)) return Number(arg);
         if (type == typeof(bool)) return bool.Parse(arg);
@@ -189,6 +189,21 @@ public static class Host
     {
         SpriteRenderer mark = Find("AimMark").GetComponent<SpriteRenderer>();
         if (mark.enabled) Console.WriteLine("aim mark: " + mark.transform.position);
+        if (Find("Line1").transform.GetChild(0).GetComponent<MeshRenderer>().enabled)
+            Console.WriteLine("aim line: " + line1.angle.ToString("0", CultureInfo.InvariantCulture) + " degrees"
+                + ((bool)typeof(DrawLine).GetField("draw", All).GetValue(Find("AimLine").GetComponent<DrawLine>()) ? ", first hit at " + (Vector2)Find("AimLine").GetComponent<LineRenderer>().positions[1] : ""));
+        BubbleManager game = UnityEngine.Object.FindObjectOfType<BubbleManager>();
+        Bubble shooter = (Bubble)typeof(BubbleManager).GetField("_shooter", All).GetValue(game), next = (Bubble)typeof(BubbleManager).GetField("_next", All).GetValue(game);
+        if (shooter != null && shooter.GetComponent<SpriteRenderer>().sprite == game.bomb) Console.WriteLine("shooter: armed as a bomb");
+        if (Find("BombSign") != null && Find("BombSign").GetComponent<SpriteRenderer>().enabled) Console.WriteLine("bomb sign: on");
+        foreach (Bubble egg in seen.Select(go => go.GetComponent<Bubble>()).Where(b => b != null && b.transform.childCount > 0))
+        {
+            int cell = Enumerable.Range(0, (GameConfig.rows + 4) * GameConfig.cols).FirstOrDefault(i => BubbleManager._grid.Get(i / GameConfig.cols, i % GameConfig.cols) == egg, -1);
+            string place = egg == shooter ? "shooter" : egg == next ? "next" : cell < 0 ? "falling egg" : "row " + cell / GameConfig.cols + " col " + cell % GameConfig.cols;
+            Console.WriteLine(place + " carries " + egg.transform.GetChild(0).name);
+        }
+        foreach (GameObject go in seen.Where(go => go.GetComponent<FlashScore>() != null))
+            Console.WriteLine("popup " + go.GetComponent<TextMesh>().text + ": " + go.GetComponent<TextMesh>().color);
         Texture shard = Find("Main Camera").GetComponent<ChangeTexture>().e1.mainTexture;
         if (shard != null) Console.WriteLine("shards: " + shard.name);
         foreach (GameObject go in seen.Where(go => go.GetComponent<bonus_sheet>() != null || go.GetComponent<MoveUI>() != null))
@@ -196,5 +211,12 @@ public static class Host
         Console.WriteLine("falling: " + seen.Count(go => go.GetComponent<FallEffect>() != null)
             + "  effects: " + seen.Count(go => go.GetComponent<ParticleSystem>() != null || go.GetComponent<FlashScore>() != null)
             + "  pool: " + Find("ObjectPool").GetComponent<ObjectPool>().FindAllChild() + " waiting");
+        Console.WriteLine("ceiling: y " + Find("Compressor").transform.position.y.ToString("0", CultureInfo.InvariantCulture)
+            + (Find("Frame").GetComponents<iTween>().Any(t => t.enabled) ? ", shaking" : ""));
+        int blinked = Enumerable.Range(0, GameConfig.rows * GameConfig.cols).Select(i => BubbleManager._grid.Get(i / GameConfig.cols, i % GameConfig.cols)).Count(b => b != null && !b.gameObject.activeSelf && b.transform.parent == null);
+        if (blinked > 0) Console.WriteLine("blinked off: " + blinked + " eggs");
+        if (seen.Any(go => go.name == "MuseumPopup"))
+            Console.WriteLine("museum fragments: " + string.Join(" ", Enumerable.Range(1, 45).Where(i => Find("MuseumFragment" + i) != null && Find("MuseumFragment" + i).GetComponent<Image>().color.a > 0))
+                + ", scroll " + Find("MuseumScrollbar").GetComponent<Scrollbar>().value.ToString("0.00", CultureInfo.InvariantCulture));
     }
 }
