@@ -133,6 +133,7 @@ public class SaveTests
         ModeController.isStomped = ModeController.isFossil = ModeController.isEndless = false;
         ModeController.isTime = true;
         BubbleManager._first = true;
+        BubbleManager.levelnumber = 0;
         LoadGamePopup.load = false;
         InGame.Load("mode_2");
         InGame.Frames(2);
