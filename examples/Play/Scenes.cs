@@ -200,10 +200,13 @@ public static class Scenes
 
         GameObject aimMark = With<SpriteRenderer>("AimMark").gameObject;
         aimMark.GetComponent<SpriteRenderer>().enabled = false;
+        // line1 takes the finger's angle before DrawLine reads it in the same frame.
+        line1 aimLine = With<line1>("Line1");
+        aimLine.aimX = aimMark;
+        aimLine.transform.position = new Vector3(0, -420, -1); // the shooter, where DrawLine centres its start
         GameObject aim = Obj("AimLine");
         aim.AddComponent<LineRenderer>();
         aim.AddComponent<DrawLine>().aimX = aimMark;
-        With<line1>("Line1").aimX = aimMark;
         With<line2>("Line2").aimX = aimMark;
         With<line3>("Line3").aimX = aimMark;
 
