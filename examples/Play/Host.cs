@@ -163,7 +163,7 @@ public static class Host
             Text text = go.GetComponent<Text>();
             TextMesh mesh = go.GetComponent<TextMesh>();
             MeshRenderer renderer = go.GetComponent<MeshRenderer>();
-            if (text != null && text.enabled && text.text != string.Empty && text.color.a > 0)
+            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text) && text.color.a > 0)
                 Console.WriteLine("text " + go.name + ": " + Flat(text.text));
             if (mesh != null && mesh.text != string.Empty && (renderer == null || renderer.enabled && renderer.material.color.a > 0))
                 Console.WriteLine("text " + go.name + ": " + Flat(mesh.text));
