@@ -146,8 +146,11 @@ public static class Host
     {
         BubbleManager game = UnityEngine.Object.FindObjectOfType<BubbleManager>();
         List<GameObject> seen = Engine.Objects.Where(go => go.activeInHierarchy && !Hidden(go)).ToList();
+        Bubble shooter = null, next = null;
         if (game != null)
         {
+            shooter = (Bubble)typeof(BubbleManager).GetField("_shooter", All).GetValue(game);
+            next = (Bubble)typeof(BubbleManager).GetField("_next", All).GetValue(game);
             Console.WriteLine("board:");
             BubbleGrid grid = BubbleManager._grid;
             for (int row = 0; row <= grid.MaxRow; row++)
@@ -155,8 +158,7 @@ public static class Host
                 IEnumerable<string> cells = Enumerable.Range(0, GameConfig.cols - row % 2).Select(col => Cell(grid.Get(row, col)));
                 Console.WriteLine(string.Format("{0,4} {1}{2}", row, row % 2 == 1 ? " " : "", string.Join(" ", cells)));
             }
-            Console.WriteLine("shooter: " + Cell((Bubble)typeof(BubbleManager).GetField("_shooter", All).GetValue(game))
-                + "  next: " + Cell((Bubble)typeof(BubbleManager).GetField("_next", All).GetValue(game)));
+            Console.WriteLine("shooter: " + Cell(shooter) + "  next: " + Cell(next));
         }
         foreach (GameObject go in seen)
         {
@@ -173,7 +175,7 @@ public static class Host
         Console.WriteLine("popups: " + string.Join(", ", seen.Where(go => go.name.EndsWith("Popup")).Select(go => go.name)));
         foreach (GameObject go in seen.Where(go => go.GetComponent<Whirley>() != null))
             Console.WriteLine("flying: " + go.name + " at " + go.transform.position + (go.transform.childCount > 0 ? " with an egg" : ""));
-        if (game != null) ShowGame(seen);
+        if (game != null) ShowGame(seen, game, shooter, next);
         foreach (string name in new[] { "Music Object", "Sound Fx Object" })
         {
             GameObject player = Find(name);
@@ -185,15 +187,13 @@ public static class Host
 
     /// <summary>What moves on the game screen: the aim mark, the shard colour, the bonus sheets,
     /// falling eggs, effects and the pool.</summary>
-    static void ShowGame(List<GameObject> seen)
+    static void ShowGame(List<GameObject> seen, BubbleManager game, Bubble shooter, Bubble next)
     {
         SpriteRenderer mark = Find("AimMark").GetComponent<SpriteRenderer>();
         if (mark.enabled) Console.WriteLine("aim mark: " + mark.transform.position);
         if (Find("Line1").transform.GetChild(0).GetComponent<MeshRenderer>().enabled)
             Console.WriteLine("aim line: " + line1.angle.ToString("0", CultureInfo.InvariantCulture) + " degrees"
                 + ((bool)typeof(DrawLine).GetField("draw", All).GetValue(Find("AimLine").GetComponent<DrawLine>()) ? ", first hit at " + (Vector2)Find("AimLine").GetComponent<LineRenderer>().positions[1] : ""));
-        BubbleManager game = UnityEngine.Object.FindObjectOfType<BubbleManager>();
-        Bubble shooter = (Bubble)typeof(BubbleManager).GetField("_shooter", All).GetValue(game), next = (Bubble)typeof(BubbleManager).GetField("_next", All).GetValue(game);
         if (shooter != null && shooter.GetComponent<SpriteRenderer>().sprite == game.bomb) Console.WriteLine("shooter: armed as a bomb");
         if (Find("BombSign") != null && Find("BombSign").GetComponent<SpriteRenderer>().enabled) Console.WriteLine("bomb sign: on");
         foreach (Bubble egg in seen.Select(go => go.GetComponent<Bubble>()).Where(b => b != null && b.transform.childCount > 0))
