@@ -21,7 +21,6 @@ namespace UnityEngine
         /// <summary>Where the game's prints and Debug.Log go.</summary>
         public static Action<string> Output = Console.WriteLine;
 
-        public static string SceneName { get; private set; }
         public static int FrameCount { get; private set; }
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
@@ -47,7 +46,6 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToArray())
                 if (!go.transform.root.gameObject.keep) DestroyNow(go);
             Output("scene: " + name);
-            SceneName = name;
             int first = objects.Count;
             building = true;
             try { scenes[name](); }
@@ -109,7 +107,7 @@ namespace UnityEngine
             }
             PlayerPrefs.Flush();
             foreach (AsyncOperation load in loads)
-                if (load.allowSceneActivation && pendingScene == null) { load.isDone = true; pendingScene = load.scene; }
+                if (load.allowSceneActivation && pendingScene == null) pendingScene = load.scene;
             if (pendingScene != null) LoadScene(pendingScene);
         }
 
@@ -340,7 +338,6 @@ namespace UnityEngine
 
         internal AsyncOperation(string scene) { this.scene = scene; allowSceneActivation = true; }
 
-        public bool isDone { get; internal set; }
         public bool allowSceneActivation { get; set; }
     }
 }

@@ -270,7 +270,6 @@ namespace UnityEngine
             request = client.SendAsync(message);
         }
 
-        public bool isDone { get { return finished || request.IsCompleted; } }
 
         internal void Finish()
         {
