@@ -270,7 +270,6 @@ namespace UnityEngine
             request = client.SendAsync(message);
         }
 
-
         internal void Finish()
         {
             if (finished) return;
