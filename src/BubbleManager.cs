@@ -2844,14 +2844,13 @@ public class BubbleManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// Each occupied cell is written as row;col;TypeName. The array holds 120 entries, which
-    /// assumes G.rows * G.cols never exceeds 120, and it is trimmed to the filled count before
-    /// saving.
+    /// Each occupied cell is written as row;col;TypeName. The array holds one entry per cell of
+    /// the board (G.rows * G.cols), and it is trimmed to the filled count before saving.
     /// </summary>
     public void SaveGame(string filename)
     {
         // Raw capacity; see the trim below.
-        string[] grid = new string[120];
+        string[] grid = new string[G.rows * G.cols];
         int count = 0;
         for (int i = 0; i < G.rows; i++)
             for (int j = 0; j < G.cols; j++)

@@ -152,6 +152,12 @@ public class SaveTests
         BubbleManager game = StartTimeTrial();
         BubbleManager.timecounter = 83.5f;
         InGame.Set(game, "timeBeforeNewRoot", 12);
+        MethodInfo egg = typeof(BubbleManager).GetMethod("GetOneBubbleAtPosition", BindingFlags.Instance | BindingFlags.NonPublic);
+        for (int i = 0; i < 16; i++)
+            for (int j = 0; j < GameConfig.cols - i % 2; j++)
+                if (BubbleManager._grid.Get(i, j) == null)
+                    BubbleManager._grid.Set(i, j, (Bubble)egg.Invoke(game, new object[] { Misc.IndexToPosition(BubbleManager._boundRect, new Index(i, j), -1), Bubble.Type.Color2 }));
+        Assert.True(BubbleManager._grid.Count > 120);
         string board = Cells();
         string hand = InGame.Get<Bubble>(game, "_shooter").type + " " + InGame.Get<Bubble>(game, "_next").type;
         game.SaveGame("trip.txt");

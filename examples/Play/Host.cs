@@ -145,6 +145,7 @@ public static class Host
     static void Show()
     {
         BubbleManager game = UnityEngine.Object.FindObjectOfType<BubbleManager>();
+        if (game != null && BubbleManager._grid != game.GetComponent<BubbleGrid>()) game = null; // not started yet
         List<GameObject> seen = Engine.Objects.Where(go => go.activeInHierarchy && !Hidden(go)).ToList();
         Bubble shooter = null, next = null;
         if (game != null)
