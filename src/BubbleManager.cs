@@ -598,10 +598,14 @@ public class BubbleManager : MonoBehaviour
             }
         }
 
-        // Every third fossil level is played with 4 colours, and level 15 gets the hardest count
-        // for its variant.
+        // Every third fossil level is played with 4 colours, the others with the variant's own
+        // count, and level 15 gets the hardest count for its variant.
         if ((levelnumber + 1) % 3 == 0)
             number = 4;
+        else if (LevelController.strategic)
+            number = 4;
+        else if (LevelController.speed)
+            number = 3;
 
         if (levelnumber == 15)
         {
@@ -782,7 +786,7 @@ public class BubbleManager : MonoBehaviour
         }
         if (ModeController.isEndless)
         {
-            if (timecounter > 60)
+            if (timecounter > 60 && number < 5)
                 number = 5;
             if (timecounter > 120)
                 number = 6;
@@ -1582,11 +1586,13 @@ public class BubbleManager : MonoBehaviour
             return;
         }
 
-        // If the snapped cell is somehow occupied the shot is dropped and only logged, leaving the
-        // current shooter in place.
+        // If the snapped cell is somehow occupied the shot is dropped and logged, and a new shooter
+        // is loaded.
         if (_grid.Get(nearIndex) != null)
         {
             D.log("The index ({0}, {1}) should be null, got from position ({2}, {3}).", nearIndex.row, nearIndex.col, currentPosition.x, currentPosition.y);
+            _shooter.gameObject.Recycle();
+            LoadShooterBubble();
             return;
         }
 

@@ -11,8 +11,8 @@ public class DrawLine : MonoBehaviour
 {
 	public GameObject aimX;
 	/// <summary>
-	/// Index 0 is the line start, 1 is the first wall hit or far end, and 2 is the reflected
-	/// target. These are static and read by other scripts.
+	/// Index 0 is the line start, 1 is the first wall hit or far end, and 2 is the direction
+	/// after a bounce (the far end when there is none). These are static and read by other scripts.
 	/// </summary>
 	static public Vector2[] waypoints = new Vector2[3];
 	LineRenderer line;
@@ -99,7 +99,7 @@ public class DrawLine : MonoBehaviour
 						waypoints [2] = Quaternion.AngleAxis (tempAngle + addAngle, Vector3.back) 
 							* (hitPlace - (hitPlace - Vector2.up * 8000));
 
-						RaycastHit2D[] hits1 = Physics2D.LinecastAll (waypoints [1], waypoints [2] - waypoints [1]);
+						RaycastHit2D[] hits1 = Physics2D.LinecastAll (waypoints [1], waypoints [1] + waypoints [2]);
 
 						foreach (RaycastHit2D hit1 in hits1) {
 							if (hit1.collider.gameObject.layer == LayerMask.NameToLayer ("Ball")) {
@@ -196,7 +196,7 @@ public class DrawLine : MonoBehaviour
 						waypoints [2] = Quaternion.AngleAxis (tempAngle + addAngle, Vector3.back) 
 							* (hitPlace - (hitPlace - Vector2.up * 8000));
 						
-						RaycastHit2D[] hits1 = Physics2D.LinecastAll (waypoints [1], waypoints [2] - waypoints [1]);
+						RaycastHit2D[] hits1 = Physics2D.LinecastAll (waypoints [1], waypoints [1] + waypoints [2]);
 						foreach (RaycastHit2D hit1 in hits1) {
 							if (hit1.collider.gameObject.layer == LayerMask.NameToLayer ("Ball")) {
 								_point1 = hit1.point;
@@ -259,6 +259,7 @@ public class DrawLine : MonoBehaviour
 										aimX.transform.position = hit3.point;
 										aimX.GetComponent<SpriteRenderer> ().enabled = true;
 										aimX.transform.position -= 25 * Vector3.right + 25 * Vector3.up;
+										break;
 									}
 								}
 								break;

@@ -117,8 +117,7 @@ public class FadeObjectInOut : MonoBehaviour {
 	public void StompedVietnam(int index)
 	{
 		GetComponent<Text>().enabled = true;
-		// bubblemanager must be assigned, or this call throws before any text is set.
-		switch(bubblemanager.GetLevel())
+		switch(index)
 		{
 		case 0:
 			GetComponent<Text>().text = "Voøng 1\nEasy as pie";

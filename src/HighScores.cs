@@ -340,6 +340,7 @@ public class HighScores : MonoBehaviour
                 }
             } catch (Exception e)
             {
+                print("get user ranking error: " + e.Message);
             }
         } else
         {
@@ -367,6 +368,7 @@ public class HighScores : MonoBehaviour
                 }
             } catch (Exception e)
             {
+                print("get user ranking error: " + e.Message);
             }
         } else
         {
@@ -394,6 +396,7 @@ public class HighScores : MonoBehaviour
                 }
             } catch (Exception e)
             {
+                print("get user ranking error: " + e.Message);
             }
         } else
         {
@@ -415,6 +418,11 @@ public class HighScores : MonoBehaviour
                     var user = topUsers[i];
                     string fbName = (string)user ["name"];
                     Name2 [i].text = fbName;
+                    if (user == null)
+                    {
+                        Score2 [i].text = null;
+                        continue;
+                    }
 
                     int _score = int.Parse ((string)user ["score"]);
                     int mins = _score / 60;
@@ -433,6 +441,7 @@ public class HighScores : MonoBehaviour
                 }
             } catch (Exception e)
             {
+                print("get user ranking error: " + e.Message);
             }
         } else
         {

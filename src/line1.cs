@@ -80,6 +80,7 @@ public class line1 : MonoBehaviour {
 				// with no arrowhead.
 				if(DrawLine._isChange)
 				{
+					Destroy(plane.GetComponent<MeshFilter>().mesh);
 					plane.GetComponent<MeshFilter>().mesh = CreateMesh1(1f, 0.2f);
 					length = Vector3.Distance (DrawLine._point, transform.position);
 
@@ -117,12 +118,14 @@ public class line1 : MonoBehaviour {
 					{
 						length += 40;
 					}
+					Destroy(plane.GetComponent<MeshFilter>().mesh);
 					plane.GetComponent<MeshFilter>().mesh = CreateMesh1(1f, 0.2f);
 
 				}
 				else
 				{
 					length = Vector3.Distance (aimX.transform.position, transform.position);
+					Destroy(plane.GetComponent<MeshFilter>().mesh);
 					plane.GetComponent<MeshFilter>().mesh = CreateMesh(1f, 0.2f);
 				}
 
@@ -130,10 +133,11 @@ public class line1 : MonoBehaviour {
 				plane.transform.localPosition = new Vector3(length*0.45f, 0f, 0f);
 				plane.transform.localScale = new Vector3 (length*0.45f, 100, 1);
 
-				// A new 1x1 texture is made every frame while the bonus is held.
+				// A new 1x1 texture is made every frame while the bonus is held; the last one is released.
 				Texture2D myTexture2d = new Texture2D(1, 1);
 				myTexture2d.SetPixel(0, 0, Color.cyan);
 				myTexture2d.Apply();
+				Destroy(plane.GetComponent<MeshRenderer>().material.mainTexture);
 				plane.GetComponent<MeshRenderer>().material.mainTexture = myTexture2d;
 
 				// Near-horizontal aims hide the aim marker.
@@ -145,10 +149,12 @@ public class line1 : MonoBehaviour {
 			}
 			else
 			{
+				Destroy(plane.GetComponent<MeshFilter>().mesh);
 				plane.GetComponent<MeshFilter>().mesh = CreateMesh(1f, 0.2f);
 				Texture2D myTexture2d = new Texture2D(1, 1);
 				myTexture2d.SetPixel(0, 0, Color.red);
 				myTexture2d.Apply();
+				Destroy(plane.GetComponent<MeshRenderer>().material.mainTexture);
 				plane.GetComponent<MeshRenderer>().material.mainTexture = myTexture2d;
 			}
 		}

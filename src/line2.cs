@@ -56,6 +56,7 @@ public class line2 : MonoBehaviour {
 				}
 
 				length = Vector3.Distance (aimX.transform.position, DrawLine._point);
+				Destroy(plane.GetComponent<MeshFilter>().mesh);
 				plane.GetComponent<MeshFilter>().mesh = CreateMesh(1f, 0.2f);
 
 				// These two checks add up, so above 65 degrees the shift is 45 right and 45 up.
@@ -88,6 +89,7 @@ public class line2 : MonoBehaviour {
 				plane.GetComponent<MeshRenderer>().enabled = true;
 
 
+				Destroy(plane.GetComponent<MeshFilter>().mesh);
 				plane.GetComponent<MeshFilter>().mesh = CreateMesh1(1f, 0.2f);
 
 				// This straight middle segment runs between the two bounce points, using the flat
@@ -143,6 +145,7 @@ public class line2 : MonoBehaviour {
 
 
 				plane.GetComponent<MeshRenderer>().enabled = true;
+				Destroy(plane.GetComponent<MeshFilter>().mesh);
 				plane.GetComponent<MeshFilter>().mesh = CreateMesh(1f, 0.2f);
 		
 				length = Vector3.Distance (aimX.transform.position, DrawLine._point1);

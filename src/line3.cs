@@ -64,6 +64,7 @@ public class line3 : MonoBehaviour {
 					transform.position += Vector3.up*15;
 				}
 				length = Vector3.Distance (aimX.transform.position, DrawLine._point);
+				Destroy(plane.GetComponent<MeshFilter>().mesh);
 				plane.GetComponent<MeshFilter>().mesh = CreateMesh(1f, 0.2f);
 				plane.transform.localPosition = new Vector3(length*0.39f, 0f, 0f);
 				plane.transform.localScale = new Vector3(length*0.45f, 100, 1);
@@ -77,6 +78,7 @@ public class line3 : MonoBehaviour {
 				transform.eulerAngles = new Vector3 (0, 0, line1.angle);
 				
 				plane.GetComponent<MeshRenderer>().enabled = true;
+				Destroy(plane.GetComponent<MeshFilter>().mesh);
 				plane.GetComponent<MeshFilter>().mesh = CreateMesh(1f, 0.2f);
 				length = Vector3.Distance (aimX.transform.position, DrawLine._point1);
 				plane.transform.localPosition = new Vector3(length*0.36f, 0f, 0f);
@@ -128,6 +130,7 @@ public class line3 : MonoBehaviour {
 				transform.position = new Vector3 ( -220f, 200*Mathf.Tan(rad)-400, -0.5f);
 				
 				plane.GetComponent<MeshRenderer>().enabled = true;
+				Destroy(plane.GetComponent<MeshFilter>().mesh);
 				plane.GetComponent<MeshFilter>().mesh = CreateMesh1(1f, 0.2f);
 				// Straight segment between the two bounce points, matching line2's _isChange3
 				// case.

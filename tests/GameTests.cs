@@ -128,6 +128,40 @@ public class GameTests
         return shooter;
     }
 
+    [Fact]
+    public void BonusAimMarksTheCellBesideTheEggTheBounceMeetsAndTheLinesReleaseTheirOldMeshes()
+    {
+        BubbleManager game = Start(() => LevelController.easy = true);
+        Func<string, Transform> plane = name => Engine.Objects.First(go => go.name == name).transform.GetChild(0);
+        Transform mark = Engine.Objects.First(go => go.name == "AimMark").transform;
+        // Off the right wall the bounce meets the egg at (0, 7) low on its left: the mark is half a
+        // cell left of it and a row down; off the left wall, mirrored, at (0, 1).
+        foreach (var (x, col, line, side) in new[] { (400, 7, "Line2", -1), (140, 1, "Line3", 1) })
+        {
+            Board(game, 3, (0, col - 1, 3), (0, col, 3), (0, col + 1, 3));
+            BubbleManager._isBonus = true;
+            Input.SetTouch(TouchPhase.Began, x, 300);
+            InGame.Frames(3);
+            Vector3 egg = Misc.IndexToPosition(BubbleManager._boundRect, new Index(0, col), 0);
+            Assert.InRange(mark.position.x, egg.x + 25 * side - 1, egg.x + 25 * side + 1);
+            Assert.InRange(mark.position.y, egg.y - 51, egg.y - 49);
+            // Each frame's new mesh and texture replace the last ones, which are released.
+            Mesh[] meshes = { plane("Line1").GetComponent<MeshFilter>().mesh, plane(line).GetComponent<MeshFilter>().mesh };
+            Texture texture = plane("Line1").GetComponent<MeshRenderer>().material.mainTexture;
+            InGame.Frames(1);
+            Assert.All(meshes, m => Assert.True(m == null));
+            Assert.True(texture == null && plane("Line1").GetComponent<MeshFilter>().mesh != null);
+        }
+        // Without the bonus the red line does the same.
+        BubbleManager._isBonus = false;
+        Mesh red = plane("Line1").GetComponent<MeshFilter>().mesh;
+        Texture redTexture = plane("Line1").GetComponent<MeshRenderer>().material.mainTexture;
+        InGame.Frames(1);
+        Assert.True(red == null && redTexture == null);
+        Input.SetTouch(TouchPhase.Ended, 140, 300);
+        InGame.Frames(1);
+    }
+
     static void Park(BubbleManager game, int row, int col)
     {
         typeof(BubbleManager).GetMethod("ParkBubble", BindingFlags.Instance | BindingFlags.NonPublic)
