@@ -56,13 +56,13 @@ public class BubbleManager : MonoBehaviour
     private Bubble _shooter;
     private Bubble _next;
     private bool _fired;
-    private bool allow1;
-    private bool allow3;
-    private bool allow4;
-    private bool allow5;
-    private bool allow6;
-    private bool allow7;
-    private bool allow8;
+    private bool addRows;
+    private bool resumeEndless;
+    private bool resumeStomped;
+    private bool resultPending;
+    private bool sandEmpty;
+    private bool sandStepDone;
+    private bool speedSet;
     public static LBRect _boundRect;
     public Sprite _bubble_1;
     public Sprite _bubble_2;
@@ -85,7 +85,7 @@ public class BubbleManager : MonoBehaviour
     private float _dy;
     private bool[,] _visited;
 
-    private AsyncOperation Globalsync;
+    private AsyncOperation menuLoad;
 
     public ObjectPool _objectPool;
     private float boundRectTop;
@@ -123,7 +123,7 @@ public class BubbleManager : MonoBehaviour
     public UnityEngine.UI.Text inputtext;
     private int pre_max_row;
     public Sprite bomb;
-    private float PER = Mathf.Sqrt(3) * G.radius;
+    private float rowHeight = Mathf.Sqrt(3) * G.radius;
     private int timeBeforeNewRoot = 8;
     public ParticleSystem pstar1;
     public ParticleSystem pstar2;
@@ -150,8 +150,8 @@ public class BubbleManager : MonoBehaviour
     public GameObject gameover;
     public GameObject ballon;
     public GameObject combo;
-    private bool allow = true;
-    private bool allow2 = true;
+    private bool canAddRows = true;
+    private bool canRaise = true;
     private Vector3[] _path = new Vector3[2];
     private float speedegg = 10;
     private bool _ispool = true;
@@ -214,9 +214,8 @@ public class BubbleManager : MonoBehaviour
     {
         // Preloads the menu scene without activating it; OnMenu flips allowSceneActivation to
         // switch instantly.
-        AsyncOperation async = Application.LoadLevelAsync("screen_1");
-        async.allowSceneActivation = false;
-        Globalsync = async;
+        menuLoad = Application.LoadLevelAsync("screen_1");
+        menuLoad.allowSceneActivation = false;
         _isBonus = false;
         isBonusMulti = false;
         paused = false;
@@ -321,8 +320,8 @@ public class BubbleManager : MonoBehaviour
 
     public void LoadEndless()
     {
-        allow = true;
-        allow5 = false;
+        canAddRows = true;
+        resultPending = false;
         currentscore = 0;
         score.GetComponent<Text>().text = currentscore.ToString();
         timecounter = 0;
@@ -389,7 +388,7 @@ public class BubbleManager : MonoBehaviour
         starttime = false;
         paused = false;
         speedegg = 10;
-        allow = true;
+        canAddRows = true;
         RecycleNextShoot();
 
         if (_first)
@@ -476,7 +475,7 @@ public class BubbleManager : MonoBehaviour
             currentscore = 0;
         }
         score.GetComponent<Text>().text = currentscore.ToString();
-        allow5 = false;
+        resultPending = false;
         timeBeforeNewRoot = 5;
         cleared.SetActive(false);
         speedegg = 10;
@@ -559,9 +558,9 @@ public class BubbleManager : MonoBehaviour
 
 
         fadeobject.EnableColor();
-        allow = true;
-        allow5 = false;
-        allow8 = false;
+        canAddRows = true;
+        resultPending = false;
+        speedSet = false;
         timeBeforeNewRoot = 5;
         cleared.SetActive(false);
         speedegg = 10;
@@ -635,8 +634,8 @@ public class BubbleManager : MonoBehaviour
             }
         rootTop = boundRectTop;
 
-        int x = 0;
-        int y = 0;
+        int fossilRow = 0;
+        int fossilCol = 0;
         if (fossil != null)
         {
             for (int i = 2; i < G.rows; i++)
@@ -656,15 +655,16 @@ public class BubbleManager : MonoBehaviour
                         type = Bubble.Type.Color17;
                         Bubble ball = GetOneBubbleAtPosition(Misc.IndexToPosition(_boundRect, new Index(i, j), -1), type);
                         _grid.Set(i, j, ball);
-                        x = i;
-                        y = j;
+                        fossilRow = i;
+                        fossilCol = j;
                         _grid.Get(i, j).gameObject.transform.GetComponent<SpriteRenderer>().enabled = false;
                     }
                 }
         }
-        // If no fossil cell was found, x and y stay 0 and the fragment attaches to cell (0,0).
+        // If no fossil cell was found, fossilRow and fossilCol stay 0 and the fragment attaches to
+        // cell (0,0).
         GameObject fr = Instantiate(fragment);
-        fr.transform.parent = _grid.Get(x, y).gameObject.transform;
+        fr.transform.parent = _grid.Get(fossilRow, fossilCol).gameObject.transform;
         _lose = false;
         LoadShooterBubble();
     }
@@ -769,8 +769,7 @@ public class BubbleManager : MonoBehaviour
         {
             combo_or_rows = timeBeforeNewRoot > combo_or_rows ? timeBeforeNewRoot : combo_or_rows;
             total_rows.GetComponent<Text>().text = timeBeforeNewRoot.ToString();
-            Vector3 ccompressor = compressor.transform.position;
-            if (ccompressor.y < 250)
+            if (compressor.transform.position.y < 250)
             {
                 _startlose = true;
             }
@@ -791,7 +790,7 @@ public class BubbleManager : MonoBehaviour
             if (timecounter > 120)
                 number = 6;
             combo_or_rows = _countBomb > combo_or_rows ? _countBomb : combo_or_rows;
-            if ((!paused) && (!_lose) && (!allow5))
+            if ((!paused) && (!_lose) && (!resultPending))
             {
                 Lose();
             }
@@ -870,23 +869,23 @@ public class BubbleManager : MonoBehaviour
                 }
             }
 
-            // allow acts as a latch. A new target two rows lower is set once; when the board
-            // reaches it, two rows are pushed in from the top and the latch reopens.
-            if (starttime && allow)
+            // canAddRows acts as a latch. A new target two rows lower is set once; when the
+            // board reaches it, two rows are pushed in from the top and the latch reopens.
+            if (starttime && canAddRows)
             {
-                allow2 = false;
-                allow = false;
-                boundRectTop -= 2 * PER;
+                canRaise = false;
+                canAddRows = false;
+                boundRectTop -= 2 * rowHeight;
             }
 
-            if (_boundRect.top <= boundRectTop && !allow)
+            if (_boundRect.top <= boundRectTop && !canAddRows)
             {
-                allow1 = true;
+                addRows = true;
                 boundRectTop = rootTop;
                 _boundRect.top = rootTop;
             }
 
-            if (allow1)
+            if (addRows)
             {
                 for (int row = _grid.MaxRow; row >= 0; --row)
                     for (int col = 0; col < G.cols; ++col)
@@ -899,19 +898,19 @@ public class BubbleManager : MonoBehaviour
                         Bubble ball = GetOneBubbleAtPosition(Misc.IndexToPos0(_boundRect, new Index(row, col)), type);
                         _grid.Set(row, col, ball);
                     }
-                allow = true;
-                allow1 = false;
+                canAddRows = true;
+                addRows = false;
             }
         }
-        else if (allow3)
+        else if (resumeEndless)
         {
             if (_boundRect.top >= boundRectTop)
             {
                 boundRectTop = rootTop;
-                allow3 = false;
+                resumeEndless = false;
                 ModeController.isEndless = true;
-                allow2 = false;
-                allow = true;
+                canRaise = false;
+                canAddRows = true;
             }
         }
 
@@ -966,16 +965,16 @@ public class BubbleManager : MonoBehaviour
                 progressbar.UpdateDisplay(_height);
             }
 
-            if ((!paused) && (!_lose) && (!allow5))
+            if ((!paused) && (!_lose) && (!resultPending))
             {
                 WinOrLose();
             }
         }
-        else if (allow4)
+        else if (resumeStomped)
         {
             if (_boundRect.top >= boundRectTop)
             {
-                allow4 = false;
+                resumeStomped = false;
                 ModeController.isStomped = true;
             }
         }
@@ -1001,7 +1000,7 @@ public class BubbleManager : MonoBehaviour
                     }
                     if (_time > 1f)
                     {
-                        allow6 = true;
+                        sandEmpty = true;
                         _time += 0.01f;
                         sandbtm.SetActive(false);
                         sandtop.SetActive(false);
@@ -1021,26 +1020,26 @@ public class BubbleManager : MonoBehaviour
                     if (_time > 1.6f)
                     {
                         _time = 0f;
-                        allow6 = false;
-                        allow7 = false;
+                        sandEmpty = false;
+                        sandStepDone = false;
                     }
                 }
-                if (allow6 && !allow7)
+                if (sandEmpty && !sandStepDone)
                 {
-                    allow7 = true;
+                    sandStepDone = true;
                     _newRoot = 0;
                     countstrategic++;
                     SoundEffects.Play(SoundEffectTypes.NewRootSolo);
                     _compressorLevel++;
-                    boundRectTop = _boundRect.top - PER;
+                    boundRectTop = _boundRect.top - rowHeight;
                 }
                 // In strategic mode every second sand cycle pushes in two new rows and lifts the
                 // board by the same height, so the visible bottom stays put.
                 if (countstrategic == 2)
                 {
                     countstrategic = 0;
-                    boundRectTop += 2 * PER;
-                    _boundRect.top += 2 * PER;
+                    boundRectTop += 2 * rowHeight;
+                    _boundRect.top += 2 * rowHeight;
 
                     for (int row = _grid.MaxRow; row >= 0; --row)
                         for (int col = 0; col < G.cols; ++col)
@@ -1053,7 +1052,7 @@ public class BubbleManager : MonoBehaviour
                             _grid.Set(row, col, ball);
                         }
                 }
-                if ((!paused) && (!_lose) && (!allow5))
+                if ((!paused) && (!_lose) && (!resultPending))
                 {
                     WinOrLoseFossil();
                 }
@@ -1062,10 +1061,10 @@ public class BubbleManager : MonoBehaviour
 
             if (LevelController.speed)
             {
-                if (starttime && !allow8)
+                if (starttime && !speedSet)
                 {
                     speedegg = 0.07f;
-                    allow8 = true;
+                    speedSet = true;
                 }
                 if (!paused && starttime && !_lose)
                 {
@@ -1079,7 +1078,7 @@ public class BubbleManager : MonoBehaviour
                     }
                     if (_time > 1f)
                     {
-                        allow6 = true;
+                        sandEmpty = true;
                         _time += 0.01f;
                         sandbtm.SetActive(false);
                         sandtop.SetActive(false);
@@ -1096,32 +1095,32 @@ public class BubbleManager : MonoBehaviour
                     }
                     if (_time > 1.6f)
                     {
-                        allow6 = false;
-                        allow7 = false;
+                        sandEmpty = false;
+                        sandStepDone = false;
                         _time = 0f;
                     }
                 }
-                if (allow6 && !allow7)
+                if (sandEmpty && !sandStepDone)
                 {
-                    allow7 = true;
+                    sandStepDone = true;
                     speedegg += 0.1f;
                     SoundEffects.Play(SoundEffectTypes.NewRootSolo);
                 }
-                if (starttime && allow)
+                if (starttime && canAddRows)
                 {
-                    allow2 = false;
-                    allow = false;
-                    boundRectTop -= 2 * PER;
+                    canRaise = false;
+                    canAddRows = false;
+                    boundRectTop -= 2 * rowHeight;
                 }
 
-                if (_boundRect.top <= boundRectTop && !allow)
+                if (_boundRect.top <= boundRectTop && !canAddRows)
                 {
-                    allow1 = true;
+                    addRows = true;
                     boundRectTop = rootTop;
                     _boundRect.top = rootTop;
                 }
 
-                if (allow1)
+                if (addRows)
                 {
                     for (int row = _grid.MaxRow; row >= 0; --row)
                         for (int col = 0; col < G.cols; ++col)
@@ -1134,14 +1133,14 @@ public class BubbleManager : MonoBehaviour
                             Bubble ball = GetOneBubbleAtPosition(Misc.IndexToPos0(_boundRect, new Index(row, col)), type);
                             _grid.Set(row, col, ball);
                         }
-                    allow = true;
-                    allow1 = false;
+                    canAddRows = true;
+                    addRows = false;
                 }
                 if (_grid.MaxRow + _compressorLevel < 12)
                 {
                     _startlose = false;
                 }
-                if ((!paused) && (!_lose) && (!allow5))
+                if ((!paused) && (!_lose) && (!resultPending))
                 {
                     WinOrLoseFossil();
                 }
@@ -1169,9 +1168,9 @@ public class BubbleManager : MonoBehaviour
             compressor.transform.position = new Vector3(0, _boundRect.top + 20, -0.1f);
         }
 
-        // allow2 allows the opposite motion, raising the board back toward its target after a
+        // canRaise allows the opposite motion, raising the board back toward its target after a
         // bomb.
-        if (_boundRect.top < boundRectTop && !paused && !_lose && allow2)
+        if (_boundRect.top < boundRectTop && !paused && !_lose && canRaise)
         {
             _boundRect.height += speedegg;
             _grid.Recal(_boundRect);
@@ -1333,7 +1332,7 @@ public class BubbleManager : MonoBehaviour
     {
 
         _whirleyegg.GetComponent<SpriteRenderer>().sprite = getBubbleSprite(((Bubble.Type)number + 1));
-        _init = Instantiate(_whirley, _next.transform.position, _next.transform.rotation) as GameObject;
+        _init = Instantiate(_whirley, _next.transform.position, _next.transform.rotation);
     }
 
     /// <summary>
@@ -1476,7 +1475,7 @@ public class BubbleManager : MonoBehaviour
             rope.transform.position -= Vector3.up * 207;
         }
         {
-            Globalsync.allowSceneActivation = true;
+            menuLoad.allowSceneActivation = true;
         }
 
     }
@@ -1646,9 +1645,8 @@ public class BubbleManager : MonoBehaviour
                 _newRoot = 0;
                 SoundEffects.Play(SoundEffectTypes.NewRootSolo);
                 iTweenStop();
-                float comHeight = Mathf.Sqrt(3) * G.radius;
                 _compressorLevel++;
-                boundRectTop = _boundRect.top - comHeight;
+                boundRectTop = _boundRect.top - rowHeight;
             }
         }
         // Time trial counts the rows the shot added against the row limit. When the board gets
@@ -1658,17 +1656,17 @@ public class BubbleManager : MonoBehaviour
             // This is the change in MaxRow caused by this shot, measured against the value stored
             // in Update before parking. It can be negative after a clear, and the limit then
             // shrinks by the same amount.
-            int a = _grid.MaxRow - pre_max_row;
+            int rowsAdded = _grid.MaxRow - pre_max_row;
 
-            boundRectTop += Mathf.Sqrt(3) * G.radius * a;
+            boundRectTop += rowHeight * rowsAdded;
 
-            timeBeforeNewRoot += a;
+            timeBeforeNewRoot += rowsAdded;
             // New rows are added two at a time because the hex pattern alternates full and short
             // rows. Shifting by 2 keeps each row's parity and therefore its column count.
-            while ((_grid.MaxRow < 9) && (allow))
+            while ((_grid.MaxRow < 9) && (canAddRows))
             {
-                boundRectTop += Mathf.Sqrt(3) * G.radius * 2;
-                _boundRect.top += Mathf.Sqrt(3) * G.radius * 2;
+                boundRectTop += rowHeight * 2;
+                _boundRect.top += rowHeight * 2;
                 // Rows are copied bottom-up so that no row is overwritten before it has been
                 // moved.
                 for (int row = _grid.MaxRow; row >= 0; --row)
@@ -1683,14 +1681,14 @@ public class BubbleManager : MonoBehaviour
                         _grid.Set(row, col, ball);
                     }
             }
-            // These exact pairs of MaxRow and limit trigger a one-time extra refill. Setting allow
-            // to false stops the shallow-board loop above from running again.
+            // These exact pairs of MaxRow and limit trigger a one-time extra refill. Setting
+            // canAddRows to false stops the shallow-board loop above from running again.
             if ((_grid.MaxRow == 9) && (timeBeforeNewRoot == 14) && (!LevelController.hard) || (_grid.MaxRow == 6) && (timeBeforeNewRoot == 11) ||
                (timeBeforeNewRoot == 10) && (_grid.MaxRow == 5) || (timeBeforeNewRoot == 15) && (_grid.MaxRow == 10) && (!LevelController.hard))
             {
-                allow = false;
-                boundRectTop += Mathf.Sqrt(3) * G.radius * 4;
-                _boundRect.top += Mathf.Sqrt(3) * G.radius * 4;
+                canAddRows = false;
+                boundRectTop += rowHeight * 4;
+                _boundRect.top += rowHeight * 4;
                 for (int row = _grid.MaxRow; row >= 0; --row)
                     for (int col = 0; col < G.cols; ++col)
                         _grid.Set(row + 4, col, _grid.Get(row, col));
@@ -1705,9 +1703,9 @@ public class BubbleManager : MonoBehaviour
             }
             if ((_grid.MaxRow == 10) && (timeBeforeNewRoot == 13) || (_grid.MaxRow == 9) && (timeBeforeNewRoot == 12))
             {
-                allow = false;
-                boundRectTop += Mathf.Sqrt(3) * G.radius * 2;
-                _boundRect.top += Mathf.Sqrt(3) * G.radius * 2;
+                canAddRows = false;
+                boundRectTop += rowHeight * 2;
+                _boundRect.top += rowHeight * 2;
                 for (int row = _grid.MaxRow; row >= 0; --row)
                     for (int col = 0; col < G.cols; ++col)
                         _grid.Set(row + 2, col, _grid.Get(row, col));
@@ -2170,8 +2168,8 @@ public class BubbleManager : MonoBehaviour
 
     /// <summary>
     /// A tenth straight combo fires the bomb, which clears the neighbours (outside strategic and
-    /// speed), resets the compressor, and, in endless or stomped mode, hands control to allow3 or
-    /// allow4 until the board has risen back.
+    /// speed), resets the compressor, and, in endless or stomped mode, hands control to
+    /// resumeEndless or resumeStomped until the board has risen back.
     /// </summary>
     private void OnChain(Index index)
     {
@@ -2181,20 +2179,20 @@ public class BubbleManager : MonoBehaviour
         {
             if ((!LevelController.speed) && (!LevelController.strategic))
                 OnBomb(index, false);
-            float comHeight = Mathf.Sqrt(3) * G.radius * (_compressorLevel);
+            float comHeight = rowHeight * _compressorLevel;
             _compressorLevel = 0;
             if (ModeController.isEndless)
             {
                 ModeController.isEndless = false;
-                allow2 = true;
-                allow3 = true;
+                canRaise = true;
+                resumeEndless = true;
                 speedegg = 10;
-                boundRectTop = _boundRect.top + Mathf.Sqrt(3) * G.radius * 2;
+                boundRectTop = _boundRect.top + rowHeight * 2;
             }
             if (ModeController.isStomped)
             {
                 ModeController.isStomped = false;
-                allow4 = true;
+                resumeStomped = true;
                 boundRectTop = comHeight + _boundRect.top;
             }
 
@@ -2288,14 +2286,14 @@ public class BubbleManager : MonoBehaviour
 
     /// <summary>
     /// Stomped mode is won when the grid is empty. It is lost when a bubble in the lowest row falls
-    /// below y = -295; allow5 then blocks repeat checks while blinking decides the result.
+    /// below y = -295; resultPending then blocks repeat checks while blinking decides the result.
     /// </summary>
     private void WinOrLose()
     {
         if (_grid.Count == 0)
         {
             isWin = true;
-            allow5 = true;
+            resultPending = true;
             winCallback();
 
             return;
@@ -2309,7 +2307,7 @@ public class BubbleManager : MonoBehaviour
                 if (ball.transform.position.y < -295)
                 {
                     SoundEffects.Play(SoundEffectTypes.Aooga);
-                    allow5 = true;
+                    resultPending = true;
                     StartCoroutine("FlashObject");
                     StartCoroutine("StopBlinking");
                     break;
@@ -2324,7 +2322,7 @@ public class BubbleManager : MonoBehaviour
         {
             isWin = true;
             _isWin = false;
-            allow5 = true;
+            resultPending = true;
             winFossilCallback();
 
             return;
@@ -2339,8 +2337,8 @@ public class BubbleManager : MonoBehaviour
                 {
                     SoundEffects.Play(SoundEffectTypes.Aooga);
                     _startlose = true;
-                    allow5 = true;
-                    StartCoroutine("FlashObject1");
+                    resultPending = true;
+                    StartCoroutine("FlashBelowLine");
                     StartCoroutine("StopBlinking");
                     break;
                 }
@@ -2376,8 +2374,8 @@ public class BubbleManager : MonoBehaviour
                 {
                     SoundEffects.Play(SoundEffectTypes.Aooga);
                     _startlose = true;
-                    allow5 = true;
-                    StartCoroutine("FlashObject1");
+                    resultPending = true;
+                    StartCoroutine("FlashBelowLine");
                     StartCoroutine("StopBlinking");
                     break;
                 }
@@ -2387,9 +2385,9 @@ public class BubbleManager : MonoBehaviour
 
     /// <summary>
     /// Blinks bubbles in rows 11 and below that are under the line, for up to 5 seconds. If none
-    /// are found the danger has passed and allow5 is cleared so checks resume.
+    /// are found the danger has passed and resultPending is cleared so checks resume.
     /// </summary>
-    IEnumerator FlashObject1()
+    IEnumerator FlashBelowLine()
     {
         float time = Time.time + 5;
         int temp = 0;
@@ -2407,7 +2405,7 @@ public class BubbleManager : MonoBehaviour
             }
             if (temp == 0)
             {
-                allow5 = false;
+                resultPending = false;
                 yield break;
             }
             yield return new WaitForSeconds(0.4f);
@@ -2424,7 +2422,7 @@ public class BubbleManager : MonoBehaviour
             }
             if (temp == 0)
             {
-                allow5 = false;
+                resultPending = false;
                 yield break;
             }
             yield return new WaitForSeconds(0.4f);
@@ -2455,7 +2453,7 @@ public class BubbleManager : MonoBehaviour
             }
             if ((temp == 0))
             {
-                allow5 = false;
+                resultPending = false;
                 yield break;
             }
             yield return new WaitForSeconds(0.4f);
@@ -2471,7 +2469,7 @@ public class BubbleManager : MonoBehaviour
             }
             if ((temp == 0))
             {
-                allow5 = false;
+                resultPending = false;
                 yield break;
             }
             yield return new WaitForSeconds(0.4f);
@@ -2998,38 +2996,38 @@ public class BubbleManager : MonoBehaviour
                     isBonusMulti = save.IsBonusMulti;
                     _grid.Reset();
                     _time = save.Time;
-                    int temp_x = 0;
-                    int temp_y = 0;
+                    int fossilRow = 0;
+                    int fossilCol = 0;
                     foreach (string str in save.Grid)
                     {
                         string[] tempArr = str.Split(';');
-                        int a = int.Parse(tempArr[0]);
-                        int b = int.Parse(tempArr[1]);
-                        Bubble ball = GetOneBubbleAtPosition(Misc.IndexToPosition(_boundRect, new Index(a, b), -1), getType(tempArr[2]));
+                        int row = int.Parse(tempArr[0]);
+                        int col = int.Parse(tempArr[1]);
+                        Bubble ball = GetOneBubbleAtPosition(Misc.IndexToPosition(_boundRect, new Index(row, col), -1), getType(tempArr[2]));
                         // Pooled bubbles may still carry a fragment child. It is kept only on the
                         // Color17 cell, which is hidden and gets the fossil fragment.
                         if ((ball.transform.childCount > 0) && (ball.transform.GetChild(0).gameObject.name == "Fragment(Clone)") && (tempArr[2] != "Color17"))
                             Destroy(ball.transform.GetChild(0).gameObject);
-                        _grid.Set(a, b, ball);
+                        _grid.Set(row, col, ball);
                         if (tempArr[2] == "Color17")
                         {
-                            temp_x = a;
-                            temp_y = b;
-                            _grid.Get(a, b).gameObject.transform.GetComponent<SpriteRenderer>().enabled = false;
+                            fossilRow = row;
+                            fossilCol = col;
+                            _grid.Get(row, col).gameObject.transform.GetComponent<SpriteRenderer>().enabled = false;
                         }
                     }
                     // A fragment at row 0 is skipped, but fossils are only placed from row 2
                     // onward.
-                    if ((ModeController.isFossil) &&(temp_x != 0))
+                    if ((ModeController.isFossil) &&(fossilRow != 0))
                     {
                         GameObject fr = Instantiate(fragment);
-                        fr.transform.parent = _grid.Get(temp_x, temp_y).gameObject.transform;
+                        fr.transform.parent = _grid.Get(fossilRow, fossilCol).gameObject.transform;
                     }
                     // A restored time trial with a limit of 14 or less disables further bonus
                     // refills, as if one had already fired.
                     if ((ModeController.isTime) && (timeBeforeNewRoot <= 14))
                     {
-                        allow = false;
+                        canAddRows = false;
                     }
 
                 }

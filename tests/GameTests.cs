@@ -261,7 +261,7 @@ public class GameTests
         // The board held so high that row 19 sits just above the shooter: the shot meets it where
         // row 20 would be, past the grid, and bursts.
         InGame.Set(game, "speedegg", 0f);
-        InGame.Set(game, "allow5", true);
+        InGame.Set(game, "resultPending", true);
         BubbleManager._boundRect = new LBRect(-243, 575.5f - 1000, 486, 1000);
         Bubble shot = Board(game, 3, (19, 3, 2), (19, 4, 2));
         Host.Run("shoot 270 700");
