@@ -66,38 +66,38 @@ public class HighScores : MonoBehaviour
     private void PostScoreAndGetUserRanking(string facebookID)
     {
 
-        //Calulate Score
-        string fossel = string.Empty;
+        //Calculate Score
         string endless = string.Empty;
-        string timetrial = string.Empty;
         string stomped = string.Empty;
+        string timetrial = string.Empty;
+        string fossil = string.Empty;
 
-        fossel = PlayerPrefs.GetInt("best1", 0).ToString();
-        endless = PlayerPrefs.GetInt("best2", 0).ToString();
+        endless = PlayerPrefs.GetInt("best1", 0).ToString();
+        stomped = PlayerPrefs.GetInt("best2", 0).ToString();
         timetrial = PlayerPrefs.GetInt("best4").ToString();
-        stomped = PlayerPrefs.GetInt("best3", 0).ToString();
+        fossil = PlayerPrefs.GetInt("best3", 0).ToString();
 
-        if (fossel != "0")
-        {
-            PostScore(fossel, facebookID);
-        }
         if (endless != "0")
         {
-            PostScore1(endless, facebookID);
+            PostScoreEndless(endless, facebookID);
         }
         if (stomped != "0")
         {
-            PostScore3(stomped, facebookID);
+            PostScoreStomped(stomped, facebookID);
+        }
+        if (fossil != "0")
+        {
+            PostScoreFossil(fossil, facebookID);
         }
         if (timetrial != "0")
         {
-            PostScore2(timetrial, facebookID);
+            PostScoreTimeTrial(timetrial, facebookID);
         }
         else
             GetUserRanking();
     }
 
-    private void PostScore(string score, string facebookID)
+    private void PostScoreEndless(string score, string facebookID)
     {
         #region Build request
         JSONClass jsonObj = new JSONClass
@@ -114,7 +114,7 @@ public class HighScores : MonoBehaviour
 
 
 
-        WWW postScoreRequest = BuidlRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score", jsonObj.ToString());
+        WWW postScoreRequest = BuildRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score", jsonObj.ToString());
         #endregion
 
         //send post score request to get Leader Board
@@ -122,7 +122,7 @@ public class HighScores : MonoBehaviour
 
     }
 
-    private void PostScore3(string score, string facebookID)
+    private void PostScoreFossil(string score, string facebookID)
     {
         #region Build request
         JSONClass jsonObj = new JSONClass
@@ -142,15 +142,15 @@ public class HighScores : MonoBehaviour
 
 
 
-        WWW postScoreRequest1 = BuidlRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score", jsonObj.ToString());
+        WWW postScoreRequest = BuildRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score", jsonObj.ToString());
         #endregion
 
         //send post score request to get Leader Board
-        StartCoroutine(WaitForPostScore(postScoreRequest1, facebookID));
+        StartCoroutine(WaitForPostScore(postScoreRequest, facebookID));
 
     }
 
-    private void PostScore1(string score, string facebookID)
+    private void PostScoreStomped(string score, string facebookID)
     {
         #region Build request
         JSONClass jsonObj = new JSONClass
@@ -168,15 +168,15 @@ public class HighScores : MonoBehaviour
 
 
 
-        WWW postScoreRequest2 = BuidlRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score", jsonObj.ToString());
+        WWW postScoreRequest = BuildRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score", jsonObj.ToString());
         #endregion
 
         //send post score request to get Leader Board
-        StartCoroutine(WaitForPostScore(postScoreRequest2, facebookID));
+        StartCoroutine(WaitForPostScore(postScoreRequest, facebookID));
 
     }
 
-    private void PostScore2(string score, string facebookID)
+    private void PostScoreTimeTrial(string score, string facebookID)
     {
 
         #region Build request
@@ -198,7 +198,7 @@ public class HighScores : MonoBehaviour
 
 
 
-        WWW postScoreRequest = BuidlRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score", jsonObj.ToString());
+        WWW postScoreRequest = BuildRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score", jsonObj.ToString());
         #endregion
 
         //send post score request to get Leader Board
@@ -229,7 +229,7 @@ public class HighScores : MonoBehaviour
     {
         #region  Build request
 
-        JSONClass jsonObj = new JSONClass
+        JSONClass endlessJson = new JSONClass
         {
             {"appid", LeaderboardID},
             {"boardname", "CoDienAndroid11"},
@@ -240,7 +240,7 @@ public class HighScores : MonoBehaviour
 
         };
 
-        JSONClass jsonObj2 = new JSONClass
+        JSONClass stompedJson = new JSONClass
         {
             {"appid", LeaderboardID},
             {"boardname", "BanDoAndroid11"},
@@ -251,7 +251,7 @@ public class HighScores : MonoBehaviour
 
         };
 
-        JSONClass jsonObj3 = new JSONClass
+        JSONClass timeTrialJson = new JSONClass
         {
             {"appid", LeaderboardID},
             {"boardname", "ThoiGianAndroid11"},
@@ -263,7 +263,7 @@ public class HighScores : MonoBehaviour
         };
 
 
-        JSONClass jsonObj4 = new JSONClass
+        JSONClass fossilJson = new JSONClass
         {
             {"appid", LeaderboardID},
             {"boardname", "ThuThapAndroid11"},
@@ -275,42 +275,42 @@ public class HighScores : MonoBehaviour
         };
 
 
-        //User's top infomation
-        jsonObj["maxtop"].AsInt = 4;
-        jsonObj["radius"].AsInt = 2;
+        //User's top information
+        endlessJson["maxtop"].AsInt = 4;
+        endlessJson["radius"].AsInt = 2;
 
-        jsonObj2["maxtop"].AsInt = 4;
-        jsonObj2["radius"].AsInt = 2;
+        stompedJson["maxtop"].AsInt = 4;
+        stompedJson["radius"].AsInt = 2;
 
-        jsonObj3["maxtop"].AsInt = 4;
-        jsonObj3["radius"].AsInt = 2;
-
-
-        jsonObj4["maxtop"].AsInt = 4;
-        jsonObj4["radius"].AsInt = 2;
+        timeTrialJson["maxtop"].AsInt = 4;
+        timeTrialJson["radius"].AsInt = 2;
 
 
+        fossilJson["maxtop"].AsInt = 4;
+        fossilJson["radius"].AsInt = 2;
 
-        jsonObj["os"] = "android";
-        jsonObj2["os"] = "android";
-        jsonObj3["os"] = "android";
-        jsonObj4["os"] = "android";
 
-        WWW requestv2 = BuidlRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score/topscore/v2", jsonObj.ToString());
-        WWW requestv3 = BuidlRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score/topscore/v2", jsonObj2.ToString());
-        WWW requestv4 = BuidlRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score/topscore/v2", jsonObj3.ToString());
-        WWW requestv5 = BuidlRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score/topscore/v2", jsonObj4.ToString());
+
+        endlessJson["os"] = "android";
+        stompedJson["os"] = "android";
+        timeTrialJson["os"] = "android";
+        fossilJson["os"] = "android";
+
+        WWW endlessRequest = BuildRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score/topscore/v2", endlessJson.ToString());
+        WWW stompedRequest = BuildRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score/topscore/v2", stompedJson.ToString());
+        WWW timeTrialRequest = BuildRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score/topscore/v2", timeTrialJson.ToString());
+        WWW fossilRequest = BuildRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score/topscore/v2", fossilJson.ToString());
 
         #endregion
 
 
-        StartCoroutine(WaitForGetUserRankingEndless(requestv2));
-        StartCoroutine(WaitForGetUserRankingStomped(requestv3));
-        StartCoroutine(WaitForGetUserRankingTimeTrial(requestv4));
-        StartCoroutine(WaitForGetUserRankingFossil(requestv5));
+        StartCoroutine(WaitForGetUserRankingEndless(endlessRequest));
+        StartCoroutine(WaitForGetUserRankingStomped(stompedRequest));
+        StartCoroutine(WaitForGetUserRankingTimeTrial(timeTrialRequest));
+        StartCoroutine(WaitForGetUserRankingFossil(fossilRequest));
     }
 
-    private WWW BuidlRequest(string url, string jsonsString)
+    private WWW BuildRequest(string url, string jsonsString)
     {
         var encoding = new UTF8Encoding();
         Dictionary<string, string> postHeader = new Dictionary<string, string>();
@@ -332,9 +332,8 @@ public class HighScores : MonoBehaviour
                 for (int i = 0; i < 5; i++)
                 {
                     var user = topUsers[i];
-                    string fbName = (string)user ["name"];
-                    Name [i].text = fbName;
-                    Score [i].text = ((string)user ["score"]);
+                    Name [i].text = user ["name"];
+                    Score [i].text = user ["score"];
 
 
                 }
@@ -360,9 +359,8 @@ public class HighScores : MonoBehaviour
                 for (int i = 0; i < 5; i++)
                 {
                     var user = topUsers[i];
-                    string fbName = (string)user ["name"];
-                    Name3 [i].text = fbName;
-                    Score3 [i].text = ((string)user ["score"]);
+                    Name3 [i].text = user ["name"];
+                    Score3 [i].text = user ["score"];
 
 
                 }
@@ -388,9 +386,8 @@ public class HighScores : MonoBehaviour
                 for (int i = 0; i < 5; i++)
                 {
                     var user = topUsers[i];
-                    string fbName = (string)user ["name"];
-                    Name1 [i].text = fbName;
-                    Score1 [i].text = ((string)user ["score"]);
+                    Name1 [i].text = user ["name"];
+                    Score1 [i].text = user ["score"];
 
 
                 }
@@ -416,15 +413,14 @@ public class HighScores : MonoBehaviour
                 for (int i = 0; i < 5; i++)
                 {
                     var user = topUsers[i];
-                    string fbName = (string)user ["name"];
-                    Name2 [i].text = fbName;
+                    Name2 [i].text = user ["name"];
                     if (user == null)
                     {
                         Score2 [i].text = null;
                         continue;
                     }
 
-                    int _score = int.Parse ((string)user ["score"]);
+                    int _score = int.Parse (user ["score"]);
                     int mins = _score / 60;
                     int secs = _score % 60;
                     if (mins < 10)
@@ -497,11 +493,11 @@ public class HighScores : MonoBehaviour
 
         print("post user info object: " + jsonObj.ToString());
 
-        var postScoreRequest = BuidlRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/account/facebook/signin", jsonObj.ToString());
+        var request = BuildRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/account/facebook/signin", jsonObj.ToString());
         #endregion
 
         //send post user info request to get Leader Board
-        StartCoroutine(WaitForPostUserInfo(postScoreRequest, data["id"]));
+        StartCoroutine(WaitForPostUserInfo(request, data["id"]));
 
     }
 

@@ -27,8 +27,6 @@ public class ResultBoard : MonoBehaviour
 	
 	void Start () 
 	{
-		var english = FontController.english;
-
 		if (ModeController.isEndless)
 		{
 			Leaderboard = "CoDienAndroid11";
@@ -51,7 +49,7 @@ public class ResultBoard : MonoBehaviour
 			fblogin.SetActive (false);
 			ranktext.text = string.Empty;	
 		}
-		else if (english){
+		else if (FontController.english){
 			ranktext.text = "LOGIN  TO  FACEBOOK  FOR  UPDATE  SCORE";
 		}
 		else{
@@ -72,7 +70,7 @@ public class ResultBoard : MonoBehaviour
 	
 	public void GetUserRanking(string facebookID)  
 	{
-		JSONClass param = new JSONClass();
+		JSONClass param;
 		
 		if (!ModeController.isTime)
 		{
@@ -101,17 +99,16 @@ public class ResultBoard : MonoBehaviour
 		param["os"]="android";
 		print ("get user ranking request: " + param.ToString ());
 		
-		WWW request = BuidlRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score/topscore/v2", param.ToString ());
+		WWW request = BuildRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score/topscore/v2", param.ToString ());
 		StartCoroutine (WaitForGetUserRanking (request));
 	}
 
-	private WWW BuidlRequest(string url, string jsonsString)
+	private WWW BuildRequest(string url, string jsonsString)
 	{
 		UTF8Encoding encoding = new UTF8Encoding ();
 		Dictionary<string, string> headers = new Dictionary<string, string>();
 		headers.Add("Content-Type", "application/json");
-		WWW postData = new WWW (url, encoding.GetBytes (jsonsString), headers);
-		return postData;
+		return new WWW (url, encoding.GetBytes (jsonsString), headers);
 	}
 
 
@@ -126,9 +123,8 @@ public class ResultBoard : MonoBehaviour
 			JSONNode data = JSON.Parse (request.text);
 			
 			try{	
-				//lable ranking:
-				JSONNode myData = data["me"];
-				if (myData.ToString() != "\"null\"")
+				//label ranking:
+				if (data["me"].ToString() != "\"null\"")
 				{
 					yourRank.text = (data["me"]["rank"].AsInt + 1).ToString ();
 					if (FontController.english) {
@@ -142,12 +138,12 @@ public class ResultBoard : MonoBehaviour
 				for(int i = 0; i < 9; i++)
 				{
 					JSONNode user = topUsers[i];
-					fid[i] = (string) user["fid"];
-					Name[i].text = (string) user["name"];
-					Score[i].text = (string) user["score"];
+					fid[i] = user["fid"];
+					Name[i].text = user["name"];
+					Score[i].text = user["score"];
 					if(Leaderboard == "ThoiGianAndroid11")
 					{
-						int _score = Int32.Parse((string) user["score"]);
+						int _score = Int32.Parse(user["score"]);
 						int mins = _score / 60;
 						int secs = _score % 60;
 						if(mins < 10)
@@ -214,7 +210,7 @@ public class ResultBoard : MonoBehaviour
 	
 	private void PostScore(string score, string facebookID)
 	{
-		JSONClass param = new JSONClass();
+		JSONClass param;
 		if (!ModeController.isTime)
 		{
 			param = new JSONClass(){
@@ -243,7 +239,7 @@ public class ResultBoard : MonoBehaviour
 	
 		print ("post score object: " + param.ToString());
 		
-		WWW request = BuidlRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score", param.ToString ());
+		WWW request = BuildRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score", param.ToString ());
 		StartCoroutine (WaitForPostScore (request, facebookID));
 	}
 	
@@ -291,11 +287,11 @@ public class ResultBoard : MonoBehaviour
 		
 		if (string.IsNullOrEmpty(facebookID))
 		{
-			GetUserRanking(("-1"));
+			GetUserRanking("-1");
 			return;
 		}
 		
-		//get userratting if score = "0"
+		//get the user's ranking if score = "0"
 		if (score != "0"){
 			// post score & get ranking of user
 			PostScore(score, facebookID);
@@ -327,7 +323,7 @@ public class ResultBoard : MonoBehaviour
 		}
 		
 		JSONNode data = JSON.Parse (userInfo);
-		SaveFacebookID((string) data["id"]);
+		SaveFacebookID(data["id"]);
 		PostUserInfo(data);
 	}
 	
@@ -342,8 +338,8 @@ public class ResultBoard : MonoBehaviour
 		
 		print ("post user info object: " + postObj.ToString());
 		
-		WWW request = BuidlRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/account/facebook/signin", postObj.ToString());
-		StartCoroutine(WaitForPostUserInfo(request, (string) data["id"]));
+		WWW request = BuildRequest("http://leaderboard.example:8888/leader_board_record-1.0/v0.3/account/facebook/signin", postObj.ToString());
+		StartCoroutine(WaitForPostUserInfo(request, data["id"]));
 	}
 	
 	private IEnumerator WaitForPostUserInfo(WWW request, string facebookID)
