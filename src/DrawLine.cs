@@ -43,11 +43,11 @@ public class DrawLine : MonoBehaviour
 		// For example, angle 90 gives (0, -370) and angle 0 gives (50, -420). The two branches
 		// mirror each other for the left half.
 		if (line1.angle < 90) {
-			float temp=line1.angle * Mathf.PI / 180;
-			transform.position=new Vector3(50*Mathf.Cos(temp),50*Mathf.Sin(temp)-420,-1);
+			float rad=line1.angle * Mathf.PI / 180;
+			transform.position=new Vector3(50*Mathf.Cos(rad),50*Mathf.Sin(rad)-420,-1);
 		} else {
-			float temp=(180 - line1.angle) * Mathf.PI / 180;
-			transform.position=new Vector3(-50*Mathf.Cos(temp),50*Mathf.Sin(temp)-420,-1);
+			float rad=(180 - line1.angle) * Mathf.PI / 180;
+			transform.position=new Vector3(-50*Mathf.Cos(rad),50*Mathf.Sin(rad)-420,-1);
 		}
 		if (Input.GetMouseButtonDown(0)) {
 			// Drawing only starts when the angle is strictly between 10 and 170 degrees. Shallower

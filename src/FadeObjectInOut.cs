@@ -220,9 +220,9 @@ public class FadeObjectInOut : MonoBehaviour {
 	public void FossilEnglish(int index)
 	{
 		GetComponent<Text>().enabled = true;
-		int i1 = index / 3;
-		int i2 = (index % 3) + 1;
-		switch (i1)
+		int fossil = index / 3;
+		int fragment = (index % 3) + 1;
+		switch (fossil)
 		{
 		case 0:
 			GetComponent<Text>().text = "First Cambrian Fossil";
@@ -272,7 +272,7 @@ public class FadeObjectInOut : MonoBehaviour {
 		}
 		// This appends to the title set just above. For an index past 44 no title is set, so the
 		// fragment line is added to the old text and repeated calls stack lines.
-		GetComponent<Text>().text += "\nFragment #" + i2;
+		GetComponent<Text>().text += "\nFragment #" + fragment;
 	}
 	
 	/// <summary>
@@ -282,9 +282,9 @@ public class FadeObjectInOut : MonoBehaviour {
 	public void FossilVietnam(int index)
 	{
 		GetComponent<Text>().enabled = true;
-		int i1 = index / 3;
-		int i2 = (index % 3) + 1;
-		switch (i1)
+		int fossil = index / 3;
+		int fragment = (index % 3) + 1;
+		switch (fossil)
 		{
 		case 0:
 			GetComponent<Text>().text = "Hoùa thaïch 1 kyû Cambri";
@@ -332,7 +332,7 @@ public class FadeObjectInOut : MonoBehaviour {
 			GetComponent<Text>().text = "Hoùa thaïch T-rex";
 			break;
 		}
-		GetComponent<Text>().text += "\n Maûnh vôõ #" + i2;
+		GetComponent<Text>().text += "\n Maûnh vôõ #" + fragment;
 	}
 
 

@@ -8,7 +8,7 @@ public class FlashText : MonoBehaviour {
 
 	private bool down = true;
 	private bool up;
-	private bool t1;
+	private bool showGoal;
 	
 	private int count;
 	
@@ -79,10 +79,10 @@ public class FlashText : MonoBehaviour {
 		if(count > 9)
 		{
 			count = 0;
-			t1 = !t1;
+			showGoal = !showGoal;
 			if(FontController.english)
 			{
-				if(t1==false)
+				if(showGoal==false)
 				{
 					GetComponent<TextMesh>().text = "FIRE  YOUR  FIRST\nEGG  TO  BEGIN!";
 				}
@@ -110,7 +110,7 @@ public class FlashText : MonoBehaviour {
 			}
 			else
 			{
-				if(t1==false)
+				if(showGoal==false)
 				{
 					GetComponent<TextMesh>().text="Bắn Trứng \n để bắt đầu!" ;
 				}

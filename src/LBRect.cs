@@ -66,10 +66,7 @@ public class LBRect {
 	/// Only x and y are tested; hit.z is ignored.
 	/// </summary>
 	public bool IsInBounds(Vector3 hit) {
-		float x = hit.x;
-		float y = hit.y;
-
-		return IsInInnerOffset(0, x, y);
+		return IsInInnerOffset(0, hit.x, hit.y);
   }
 
 }

@@ -4,13 +4,13 @@ using System.Collections.Generic;
 public class LevelsFossil : Singleton<LevelsFossil>  {
   public TextAsset data = null;
 
-  private List<LevelDataFossil> _LevelsFossil = null;
+  private List<LevelDataFossil> _levels = null;
   private bool _loaded = false;
 
   public int Count {
     get {
-      if(_LevelsFossil == null) return 0;
-      else return _LevelsFossil.Count;
+      if(_levels == null) return 0;
+      else return _levels.Count;
     }
   }
 
@@ -24,8 +24,8 @@ public class LevelsFossil : Singleton<LevelsFossil>  {
   /// </summary>
   public LevelDataFossil GetLevel(int number, string filename) {
     if(!_loaded) Load(filename);
-    if(_LevelsFossil == null || number >= _LevelsFossil.Count) return null;
-    return _LevelsFossil[number];
+    if(_levels == null || number >= _levels.Count) return null;
+    return _levels[number];
   }
 			
   public void Load(string filename) {
@@ -33,7 +33,7 @@ public class LevelsFossil : Singleton<LevelsFossil>  {
     // tries again.
     if(_loaded) return;
 			
-    _LevelsFossil = new List<LevelDataFossil>();
+    _levels = new List<LevelDataFossil>();
 			
     // A TextAsset already assigned takes precedence over filename.
     if(data == null) {
@@ -75,7 +75,7 @@ public class LevelsFossil : Singleton<LevelsFossil>  {
         }
 								
         if(!finished) {
-          _LevelsFossil.Add(levelData);
+          _levels.Add(levelData);
           // One separator line follows each level. Its content is ignored, and the end of the text
           // stops reading.
           string separatorLine = reader.ReadLine();
@@ -86,7 +86,7 @@ public class LevelsFossil : Singleton<LevelsFossil>  {
       }
     }
 					
-    DebugLog.log("[LevelsFossil] {0} LevelsFossil found.", _LevelsFossil.Count);
+    DebugLog.log("[LevelsFossil] {0} LevelsFossil found.", _levels.Count);
     _loaded = true;
   }
 }

@@ -29,7 +29,7 @@ public class LoadGame : MonoBehaviour {
 	/// Reads the slot label to set the difficulty and mode flags before the player confirms
 	/// loading.
 	/// </summary>
-	void Temp(string namefile ,string text)
+	void ChooseSlot(string namefile ,string text)
 	{
 		filename = namefile;
 		string filepath = Application.persistentDataPath + "/" + filename;
@@ -77,21 +77,21 @@ public class LoadGame : MonoBehaviour {
 
 	public void OnSlot1 ()
     {
-		Temp ("slot1.txt",t1.text);
+		ChooseSlot ("slot1.txt",t1.text);
     }
 
     public void OnSlot2()
     {
-		Temp ("slot2.txt",t2.text);
+		ChooseSlot ("slot2.txt",t2.text);
     }
 
     public void OnSlot3()
     {
-		Temp ("slot3.txt",t3.text);
+		ChooseSlot ("slot3.txt",t3.text);
     }
 
     public void OnSlot4()
     {
-		Temp ("slot4.txt",t4.text);
+		ChooseSlot ("slot4.txt",t4.text);
 	}
 }

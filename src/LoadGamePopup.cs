@@ -12,7 +12,7 @@ public class LoadGamePopup : MonoBehaviour {
     {
         if (Input.GetKeyUp(KeyCode.Escape) && LoadGame.isConfirm)
         {
-            // Closing the confirm popup discards the flags LoadGame.Temp set from the slot label.
+            // Closing the confirm popup discards the flags LoadGame.ChooseSlot set from the slot label.
             LevelController.choose = false;
             LevelController.hard = false;
             LevelController.easy = false;

@@ -71,8 +71,8 @@ public class MuseumController : MonoBehaviour {
         
         
        Color newAlpha = new Color(0, 0, 0, 1);
-        Image newObj  =fragments[index].GetComponent<Image>();
-		newObj.color = newObj.color+newAlpha;
+        Image image  =fragments[index].GetComponent<Image>();
+		image.color = image.color+newAlpha;
         
 	}
 	public void NextLevelButton(){ 
@@ -111,8 +111,8 @@ public class MuseumController : MonoBehaviour {
         Color newAlpha = new Color(0, 0, 0, 1);
 		foreach(GameObject go in fragments)
 		{
-            Image newObj  =go.GetComponent<Image>();
-            newObj.color = newObj.color-newAlpha;
+            Image image  =go.GetComponent<Image>();
+            image.color = image.color-newAlpha;
 		}
 	}
 	public void ShowSaveFragment(int index){
@@ -120,8 +120,8 @@ public class MuseumController : MonoBehaviour {
         Color newAlpha = new Color(0, 0, 0, 1);
 		for(int i=0; i<index; i++)
 		{
-            Image newObj  =fragments[i].GetComponent<Image>();
-            newObj.color = newObj.color+newAlpha;
+            Image image  =fragments[i].GetComponent<Image>();
+            image.color = image.color+newAlpha;
 		}
         
 	}
