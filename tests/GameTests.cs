@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J9 to J11 and J20: the game's start, aim and shot, matches and falls, small effects.</summary>
+/// <summary>The game's start, aim and shot, matches and falls, small effects.</summary>
 public class GameTests
 {
     const string Stomped = "send Menu EnableMode ModePopup\nsend Menu EnableLevelstomped LevelPopup\nsend {0} OnClick\nwait 1\n";

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J6 (high scores) and the ranking part of J18 (results), through the host against the leaderboard
+/// The high scores and the ranking on the results, through the host against the leaderboard
 /// stand-in this test run starts. The stand-in lives as long as the test process, so other tests may
 /// have posted too: each test logs in under its own id and reads its own rows.
 /// </summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J12 to J15: the stomped, endless, time trial and fossil modes.</summary>
+/// <summary>The stomped, endless, time trial and fossil modes.</summary>
 public class ModeTests
 {
     const string Mode = "send Menu EnableMode ModePopup\nsend Menu EnableLevel{0} {1}\nsend {2} OnClick\nwait 1\n";

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J5 and J16 to J19: saving and continuing, pause, results, play again.</summary>
+/// <summary>Saving and continuing, pause, results, play again.</summary>
 public class SaveTests
 {
     const string Stomped = "send Menu EnableMode ModePopup\nsend Menu EnableLevelstomped LevelPopup\n";
