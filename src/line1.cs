@@ -14,7 +14,7 @@ public class line1 : MonoBehaviour {
 	/// and 90 straight up.
 	/// </summary>
 	public static float angle;
-	bool allow;
+	bool canAim;
 
 	void Awake ()
 	{
@@ -46,13 +46,13 @@ public class line1 : MonoBehaviour {
 		}
 
 		if (BubbleManager.paused) {
-			allow = false;
+			canAim = false;
 		} else {
-			allow = true;
+			canAim = true;
 		}
 
 		// Touches at or above world y 280 do not aim, so that area stays usable for other input.
-		if (Input.GetMouseButton (0) && convertPos.y < 280f && allow)
+		if (Input.GetMouseButton (0) && convertPos.y < 280f && canAim)
 		{
 			plane.GetComponent<MeshRenderer>().enabled= true;
 			Vector3 positionOnScreen = Camera.main.WorldToScreenPoint(transform.position);
@@ -81,7 +81,7 @@ public class line1 : MonoBehaviour {
 				if(DrawLine._isChange)
 				{
 					Destroy(plane.GetComponent<MeshFilter>().mesh);
-					plane.GetComponent<MeshFilter>().mesh = CreateMesh1(1f, 0.2f);
+					plane.GetComponent<MeshFilter>().mesh = CreateBarMesh(1f, 0.2f);
 					length = Vector3.Distance (DrawLine._point, transform.position);
 
 					// The extra length grows with the angle: at 50 degrees 55 is added, at 100
@@ -119,7 +119,7 @@ public class line1 : MonoBehaviour {
 						length += 40;
 					}
 					Destroy(plane.GetComponent<MeshFilter>().mesh);
-					plane.GetComponent<MeshFilter>().mesh = CreateMesh1(1f, 0.2f);
+					plane.GetComponent<MeshFilter>().mesh = CreateBarMesh(1f, 0.2f);
 
 				}
 				else
@@ -191,7 +191,7 @@ public class line1 : MonoBehaviour {
 		
 		return m;
 	}
-	Mesh CreateMesh1(float width, float height)
+	Mesh CreateBarMesh(float width, float height)
 	{
 		Mesh m = new Mesh();
 		m.name = "ScriptedMesh1";

@@ -90,7 +90,7 @@ public class line2 : MonoBehaviour {
 
 
 				Destroy(plane.GetComponent<MeshFilter>().mesh);
-				plane.GetComponent<MeshFilter>().mesh = CreateMesh1(1f, 0.2f);
+				plane.GetComponent<MeshFilter>().mesh = CreateBarMesh(1f, 0.2f);
 
 				// This straight middle segment runs between the two bounce points, using the flat
 				// mesh with no arrowhead.
@@ -192,7 +192,7 @@ public class line2 : MonoBehaviour {
 		
 		return m;
 	}
-	Mesh CreateMesh1(float width, float height)
+	Mesh CreateBarMesh(float width, float height)
 	{
 		Mesh m = new Mesh();
 		m.name = "ScriptedMesh1";
