@@ -112,7 +112,7 @@ public class BubbleManager : MonoBehaviour
     public GameObject score;
     public GameObject flashscore;
     public GameObject bonusMulti;
-    private GameObject _init;
+    private GameObject _whirleyClone;
     public GameObject bom;
     public GameObject bolt;
     public GameObject background;
@@ -1241,14 +1241,14 @@ public class BubbleManager : MonoBehaviour
 
             // In endless mode a shot passing near the whirley frees its egg for a difficulty-based
             // bonus, and the shot drops instead of parking.
-            if ((ModeController.isEndless) && (Whirley._isOut) && _init != null)
+            if ((ModeController.isEndless) && (Whirley._isOut) && _whirleyClone != null)
             {
-                if (IsCloseEnough(_shooter.transform.position, _init.transform.position - 40 * Vector3.up, collisionEpsilon))
+                if (IsCloseEnough(_shooter.transform.position, _whirleyClone.transform.position - 40 * Vector3.up, collisionEpsilon))
                 {
                     currenttype = (Bubble.Type)(number + 1);
                     maincamera.GetComponent<ChangeTexture>().ThayDoiManhVo();
 
-                    Effect(_init.gameObject);
+                    Effect(_whirleyClone);
                     if (LevelController.easy)
                     {
                         if (isBonusMulti)
@@ -1288,7 +1288,7 @@ public class BubbleManager : MonoBehaviour
                             flashscore.GetComponent<TextMesh>().text = "+500";
                         }
                     }
-                    flashscore.Spawn(_init.transform.position, Quaternion.identity).GetComponent<TextMesh>().text = flashscore.GetComponent<TextMesh>().text;
+                    flashscore.Spawn(_whirleyClone.transform.position, Quaternion.identity).GetComponent<TextMesh>().text = flashscore.GetComponent<TextMesh>().text;
                     score.GetComponent<Text>().text = currentscore.ToString();
 
 
@@ -1298,7 +1298,7 @@ public class BubbleManager : MonoBehaviour
                     fe.initialVelocity = 0;
                     fe.lowerLimit = _boundRect.bottom;
 
-                    foreach (Transform child in _init.transform)
+                    foreach (Transform child in _whirleyClone.transform)
                     {
                         child.transform.gameObject.Recycle();
                     }
@@ -1332,7 +1332,7 @@ public class BubbleManager : MonoBehaviour
     {
 
         _whirleyegg.GetComponent<SpriteRenderer>().sprite = getBubbleSprite(((Bubble.Type)number + 1));
-        _init = Instantiate(_whirley, _next.transform.position, _next.transform.rotation);
+        _whirleyClone = Instantiate(_whirley, _next.transform.position, _next.transform.rotation);
     }
 
     /// <summary>
