@@ -131,7 +131,7 @@ public class line3 : MonoBehaviour {
 				
 				plane.GetComponent<MeshRenderer>().enabled = true;
 				Destroy(plane.GetComponent<MeshFilter>().mesh);
-				plane.GetComponent<MeshFilter>().mesh = CreateMesh1(1f, 0.2f);
+				plane.GetComponent<MeshFilter>().mesh = CreateBarMesh(1f, 0.2f);
 				// Straight segment between the two bounce points, matching line2's _isChange3
 				// case.
 				length = Vector3.Distance (DrawLine._point, DrawLine._point1);
@@ -179,7 +179,7 @@ public class line3 : MonoBehaviour {
 		
 		return m;
 	}
-	Mesh CreateMesh1(float width, float height)
+	Mesh CreateBarMesh(float width, float height)
 	{
 		Mesh m = new Mesh();
 		m.name = "ScriptedMesh1";
